@@ -43,6 +43,7 @@ public class GameManager : MonoBehaviour {
 	public void CollideWithPaddle(GameObject BallScript, GameObject paddle) {
 		if (previousCollisionObject != null) {
 			combo++;
+			previousCollisionObject = null;
 
 			// An extra ball comes only when the combo equals the threshold exactly, and only while
 			// the ball count matches. So there is at most one extra ball per threshold, and
