@@ -23,7 +23,9 @@ public class Scene {
 		foreach (GameObject old in GameObject.all.ToArray()) UnityEngine.Object.Destroy(old);
 		Time.time = 0;
 
+		// The sound effects wake after the game manager, as a scene load may order them.
 		GameObject sounds = new GameObject("SoundEffects");
+		sounds.SetActive(false);
 		audio = sounds.AddComponent<AudioSource>();
 		SoundEffects soundEffects = sounds.AddComponent<SoundEffects>();
 		foreach (FieldInfo clip in typeof(SoundEffects).GetFields()) clip.SetValue(soundEffects, new AudioClip { name = clip.Name });
@@ -76,6 +78,7 @@ public class Scene {
 		manager.paddle = paddle;
 		manager.ballPrefab = ballPrefab;
 		managerObject.SetActive(true);
+		sounds.SetActive(true);
 	}
 
 	private static GameObject Child(string name, GameObject parent) {

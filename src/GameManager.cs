@@ -87,7 +87,6 @@ public class GameManager : MonoBehaviour {
 	void Awake() {
 		soundEffects = soundEffectsObject.GetComponent<SoundEffects>();
 		StartCoroutine("enableColumns");
-		soundEffects.PlayRespawnSound();
 
 	}
 
@@ -127,6 +126,8 @@ public class GameManager : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {	
+		// In Start, not Awake, so the sound effects object has woken and set its audio source.
+		soundEffects.PlayRespawnSound();
 	}
 	
 	// Update is called once per frame
