@@ -34,13 +34,13 @@ public class GameManager : MonoBehaviour {
 	/// <summary>
 	/// Any brick hit makes the next paddle return count toward the combo.
 	/// </summary>
-	public void CollideWithBrick(GameObject Ball, GameObject brick) {
+	public void CollideWithBrick(GameObject ball, GameObject brick) {
 		previousCollisionObject = brick;
 	}
 
 	 
 	
-	public void CollideWithPaddle(GameObject BallScript, GameObject paddle) {
+	public void CollideWithPaddle(GameObject ball, GameObject paddle) {
 		if (previousCollisionObject != null) {
 			combo++;
 			previousCollisionObject = null;
@@ -90,7 +90,7 @@ public class GameManager : MonoBehaviour {
 
 	}
 
-	public void CollideWithGround(GameObject ball, GameObject block) {
+	public void CollideWithGround(GameObject ball, GameObject ground) {
 		previousCollisionObject = null;
 
 		BallScript script = ball.GetComponent<BallScript>();

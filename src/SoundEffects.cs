@@ -31,11 +31,11 @@ public class SoundEffects : MonoBehaviour {
 		BallScript.onBallCollideWithPaddle -= CollideWithPaddle;
 	}
 
-	public void CollideWithPaddle(GameObject ball, GameObject wall) {
+	public void CollideWithPaddle(GameObject ball, GameObject paddle) {
 		audioSource.PlayOneShot( paddleCollision );
 	}
 
-	public void CollideWithGround(GameObject ball, GameObject wall) {
+	public void CollideWithGround(GameObject ball, GameObject ground) {
 		audioSource.PlayOneShot( ballExplosion );
 	}
 	
