@@ -52,8 +52,7 @@ public class BallScript : MonoBehaviour {
 		collider.enabled = false;
 
 		explosionObject.SetActive( true );
-		BallExplosion be = ballExplosion.GetComponent<BallExplosion>();
-		be.PlayExplosion();
+		ballExplosion.PlayExplosion();
 	}
 	
 	public void LaunchBall() {

@@ -63,8 +63,7 @@ public class GameManager : MonoBehaviour {
 
 		Transform ball = spawnPoint.transform.Find("Ball");
 		if (ball != null) {
-			GameObject tempBall = ball.gameObject;
-			BallScript script = tempBall.GetComponent<BallScript>();
+			BallScript script = ball.GetComponent<BallScript>();
 			script.LaunchBall();
 		}
 

@@ -10,9 +10,6 @@ public class SoundEffects : MonoBehaviour {
 
 	private AudioSource audioSource;
 	
-	public SoundEffects() {
-	}
-
 	public void Awake() {
 		audioSource = GetComponent<AudioSource>();
 	}
